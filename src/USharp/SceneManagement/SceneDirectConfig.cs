@@ -7,6 +7,12 @@ using UnityEngine.SceneManagement;
 
 namespace USharp.SceneManagement
 {
+    public enum SceneMode
+    {
+        Unload,
+        Disable,
+    }
+
     /// <summary>
     /// 场景导航配置
     /// </summary>

@@ -8,6 +8,19 @@ using UnityEngine.SceneManagement;
 
 namespace USharp.SceneManagement
 {
+    public enum SceneState
+    {
+        Active,
+        Enable,
+        Disable,
+    }
+
+    public enum DirectEventType
+    {
+        Begin,
+        End,
+    }
+
     /// <summary>
     /// Hidden host that runs the director's coroutines; it survives scene loads so a transition is
     /// not cut off midway.

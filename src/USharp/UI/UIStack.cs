@@ -4,6 +4,12 @@ using UnityEngine;
 
 namespace USharp.UI
 {
+    public enum PushMode
+    {
+        Replace,
+        Additive,
+    }
+
     /// <summary>
     /// A stack of child views found by name; the current view is kept apart from the list of
     /// earlier views.
@@ -166,6 +172,7 @@ namespace USharp.UI
             // Throws if there is no current view. With no earlier view, the current one is hidden
             // and null is returned.
             this.currentView.Hide();
+            this.currentView.SendMessage("OnPopup", SendMessageOptions.DontRequireReceiver);
             Debug.LogFormat("Pop View, hasPre = {0}", hasPreView);
             if (hasPreView)
             {

@@ -3,6 +3,22 @@ using UnityEngine;
 
 namespace USharp.UI
 {
+    public enum UIEventType
+    {
+        OnShowBegin,
+        OnShowEnd,
+        OnHideBegin,
+        OnHideEnd,
+    }
+
+    /// <summary>
+    /// A component on a view's object that UIView tells of each show and hide step.
+    /// </summary>
+    public interface IUIEventListener
+    {
+        void OnUIEvent(UIEvent evt);
+    }
+
     public struct UIEvent
     {
         UIEventType _type;

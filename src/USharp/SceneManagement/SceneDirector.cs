@@ -123,6 +123,13 @@ namespace USharp.SceneManagement
                 Debug.LogError("Still in direct!");
                 yield break;
             }
+            List<string> loadedScenes = GetLoadedScenes();
+            // Pushing a scene that is already loaded stops here, before Begin is sent.
+            if (loadedScenes.Contains(sceneName))
+            {
+                Debug.LogWarningFormat("Already loaded scene : {0}", sceneName);
+                yield break;
+            }
             _directing = true;
             {
                 var data = new SceneDirectEventData {
@@ -132,15 +139,6 @@ namespace USharp.SceneManagement
                 {
                     onDirectEvent(data);
                 }
-            }
-            List<string> loadedScenes = GetLoadedScenes();
-            // Pushing a scene that is already loaded stops here after Begin was sent, so no End
-            // event follows.
-            if (loadedScenes.Contains(sceneName))
-            {
-                Debug.LogWarningFormat("Already loaded scene : {0}", sceneName);
-                _directing = false;
-                yield break;
             }
             // The snapshot is pushed before any scene is hidden or unloaded, so it records the
             // state to go back to.
@@ -281,12 +279,12 @@ namespace USharp.SceneManagement
                     Debug.LogFormat("[SceneDirector] Scene Loaded:{0},state = {1}", sceneName, element.scenes[sceneName]);
                 }
             }
-            // Scenes that stayed loaded but hidden are shown again, and the recorded active scene
-            // becomes active again.
+            // Scenes that stayed loaded but hidden are shown again, unless the snapshot records them
+            // as hidden, and the recorded active scene becomes active again.
             foreach (var scene in element.scenes.Keys)
             {
                 var sceneData = SceneManager.GetSceneByName(scene);
-                if (sceneData.isLoaded && ! SceneExtension.IsEnabled(sceneData))
+                if (sceneData.isLoaded && ! SceneExtension.IsEnabled(sceneData) && element.scenes[scene] != SceneState.Disable)
                 {
                     if (element.scenes[scene] == SceneState.Active)
                     {

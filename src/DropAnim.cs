@@ -39,7 +39,10 @@ public class DropAnim : MonoBehaviour {
 		GameObject.Destroy(this);
 	}
 
-	void OnBecameInVisible() {
+	void OnBecameInvisible() {
+		if (onDisappear != null) {
+			onDisappear();
+		}
 		GameObject.Destroy(this);
 	}
 

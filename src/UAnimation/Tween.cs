@@ -89,7 +89,7 @@ namespace UAnimation {
 	/// Runs the tweens of the object it sits on.
 	/// </summary>
 	public class TweenRunner : MonoBehaviour {
-		public List<Tween> tweens = new List<Tween>();
+		internal List<Tween> tweens = new List<Tween>();
 
 		void OnDisable() {
 			tweens.Clear();

@@ -144,7 +144,7 @@ namespace UnityEngine {
 				b._awoken = true;
 				Send(b, "Awake");
 			}
-			bool enable = active && b.enabled && !b._destroyed;
+			bool enable = active && b.enabled;
 			if (enable != b._onEnabled) {
 				b._onEnabled = enable;
 				Send(b, enable ? "OnEnable" : "OnDisable");

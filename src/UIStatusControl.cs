@@ -18,7 +18,7 @@ public class UIStatusControl : MonoBehaviour, ISerializationCallbackReceiver
         [SerializeField]
         StatusEventType _eventType;
         [SerializeField]
-        UnityEvent       _event;
+        UnityEvent       _event = new UnityEvent();
         [SerializeField]
         string      _targetStatus;
 

@@ -32,6 +32,10 @@ public class UTab : MonoBehaviour {
 
 	private int _selectedIndex = -1;
 	/// <summary>
+	/// Buttons that already have the click listener, so none gets it twice.
+	/// </summary>
+	private HashSet<Button> _listened = new HashSet<Button>();
+	/// <summary>
 	/// Starts dirty so the first Select rebuilds the list from the children, replacing the
 	/// serialized one.
 	/// </summary>
@@ -42,10 +46,18 @@ public class UTab : MonoBehaviour {
 		// collected buttons.
 		Select(0);
 		for (int i = 0; i < _buttons.Count; ++i){
-			// Copied per iteration so each lambda keeps its own index.
-			int index = i;
-			_buttons[i].onClick.AddListener(()=>{
-				Select(index);
+			Listen(_buttons[i]);
+		}
+	}
+
+	/// <summary>
+	/// A click selects the button at its place after any rebuild.
+	/// </summary>
+	private void Listen(Button button) {
+		if (_listened.Add(button)) {
+			button.onClick.AddListener(()=>{
+				UpdateIfDirty();
+				Select(_buttons.IndexOf(button));
 			});
 		}
 	}
@@ -59,8 +71,9 @@ public class UTab : MonoBehaviour {
 
 	private void Collect() {
 		// Read before clearing so the selected button keeps its selection at its new position
-		// after a rebuild.
+		// after a rebuild; when it is gone, nothing stays selected.
 		Button sb = selectedButton;
+		_selectedIndex = -1;
 		_buttons.Clear();
 		for (int i = 0; i < transform.childCount; ++i) {
 			Transform child = transform.GetChild(i);
@@ -85,10 +98,17 @@ public class UTab : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Any child added, removed or reordered forces a rebuild on the next Select.
+	/// Any child added, removed or reordered forces a rebuild on the next Select; an added button
+	/// gets the click listener.
 	/// </summary>
 	void OnTransformChildrenChanged() {
 		_dirty = true;
+		for (int i = 0; i < transform.childCount; ++i) {
+			Button button = transform.GetChild(i).GetComponent<Button>();
+			if (button != null) {
+				Listen(button);
+			}
+		}
 	}
 
 	/// <summary>
@@ -100,14 +120,14 @@ public class UTab : MonoBehaviour {
 			Button b = _buttons[_selectedIndex];
 			onTabUnselected.Invoke(b, _selectedIndex);
 			b.GetComponent<Graphic>().color = _normalColor;
-			b.SendMessage("OnTabUnselected");
+			b.SendMessage("OnTabUnselected", SendMessageOptions.DontRequireReceiver);
 		}
 		_selectedIndex = index;
 		if (_selectedIndex >= 0 && _selectedIndex < _buttons.Count) {
 			Button b = _buttons[_selectedIndex];
 			onTabSelected.Invoke(_buttons[index], _selectedIndex);
 			b.GetComponent<Graphic>().color = _selectedColor;
-			b.SendMessage("OnTabSelected");
+			b.SendMessage("OnTabSelected", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	

@@ -88,6 +88,7 @@ public class UtilityTests {
 			}
 			states.Add(new (string, object)[] { ("_name", name), ("_events", events) });
 		}
+		states.Add(new (string, object)[] { ("_name", "Off") });
 		Host.Set(control, ("_statusList", states));
 		return control;
 	}
@@ -96,12 +97,17 @@ public class UtilityTests {
 	public void StatusLeavesTheOldStateThenEntersTheNew() {
 		var log = new List<string>();
 		var control = MakeStatus(log);
-		Assert.Equal(new[] { "Idle", "Busy" }, control.GetAllStatusNames());
+		Assert.Equal(new[] { "Idle", "Busy", "Off" }, control.GetAllStatusNames());
 		control.status = "Idle";
 		control.status = "Busy";
 		Assert.Equal("Busy", control.status);
 		Assert.Equal(new[] { "Enter Idle", "Leave Idle", "Enter Busy" }, log);
 		Assert.Equal(2, control.GetStatus("Busy").eventCount);
+
+		// An entry made at run time runs too.
+		control.GetStatus("Off").EnsureEntry(UIStatusControl.StatusEventType.Enter).evt.AddListener(() => log.Add("Enter Off"));
+		control.status = "Off";
+		Assert.Equal(new[] { "Enter Idle", "Leave Idle", "Enter Busy", "Leave Busy", "Enter Off" }, log);
 	}
 
 	[Fact]

@@ -9,9 +9,13 @@ using Xunit;
 /// <summary>Records the UI events a view sends to its listeners.</summary>
 public class EventRecorder : MonoBehaviour, IUIEventListener {
 	public List<string> events = new List<string>();
+	public Action<UIEvent> onEvent;
 
 	public void OnUIEvent(UIEvent evt) {
 		events.Add(name + ":" + evt.type);
+		if (onEvent != null) {
+			onEvent(evt);
+		}
 	}
 }
 
@@ -97,6 +101,17 @@ public class ViewStackTests {
 		// With no earlier view, pop hides the current one and gives null.
 		Assert.Null(stack.PopView());
 		Assert.False(View(stack, "A").activeSelf);
+
+		// A listener may push another view while its own view is shown.
+		View(stack, "C").AddComponent<EventRecorder>().onEvent = evt => {
+			if (evt.type == UIEventType.OnShowEnd) {
+				stack.PushView("A", PushMode.Additive);
+			}
+		};
+		stack.PushView("C", PushMode.Replace);
+		Assert.True(View(stack, "A").activeSelf);
+		Assert.True(View(stack, "C").activeSelf);
+		Assert.Equal("C", stack.GetViewName(1));
 	}
 
 	static void Strategy(GameObject view, UnloadStrategy.Strategy strategy, bool page) {

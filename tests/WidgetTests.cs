@@ -116,7 +116,7 @@ public class WidgetTests {
 	}
 
 	static Button AddTab(UTab tab, string name, List<string> log) {
-		var go = World.Make(name, tab.gameObject);
+		var go = World.Make(name);
 		go.AddComponent<Image>();
 		var item = go.AddComponent<UTabItem>();
 		var onSelected = new UnityEvent();
@@ -124,7 +124,9 @@ public class WidgetTests {
 		var onUnselected = new UnityEvent();
 		onUnselected.AddListener(() => log.Add(name + " onUnselected"));
 		Host.Set(item, ("onSelected", onSelected), ("onUnselected", onUnselected));
-		return go.AddComponent<Button>();
+		var button = go.AddComponent<Button>();
+		go.transform.parent = tab.transform;
+		return button;
 	}
 
 	static Color ColorOf(UTab tab, int child) {
@@ -144,6 +146,15 @@ public class WidgetTests {
 		Assert.Equal(Normal, ColorOf(tab, 0));
 		Assert.Equal(Selected, ColorOf(tab, 2));
 		Assert.Same(tab.transform.GetChild(2).GetComponent<Button>(), tab.selectedButton);
+
+		// After a child leaves or joins, a click still selects the button clicked.
+		var tab1 = tab.transform.GetChild(1).GetComponent<Button>();
+		tab.transform.GetChild(0).parent = null;
+		Host.Click(tab1.gameObject);
+		Assert.Same(tab1, tab.selectedButton);
+		var added = AddTab(tab, "Added", log);
+		Host.Click(added.gameObject);
+		Assert.Same(added, tab.selectedButton);
 	}
 
 	[Fact]

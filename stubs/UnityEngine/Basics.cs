@@ -96,6 +96,11 @@ namespace UnityEngine {
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
+	/// <summary>No build settings or scene files: every scene name can be loaded.</summary>
+	public static class Application {
+		public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
+	}
+
 	public class Material : Object {
 		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; }

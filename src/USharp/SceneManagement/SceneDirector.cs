@@ -130,6 +130,12 @@ namespace USharp.SceneManagement
                 Debug.LogWarningFormat("Already loaded scene : {0}", sceneName);
                 yield break;
             }
+            // A scene missing from the build settings would give no load operation.
+            if (!Application.CanStreamedLevelBeLoaded(sceneName))
+            {
+                Debug.LogError("Can not load scene : " + sceneName);
+                yield break;
+            }
             _directing = true;
             {
                 var data = new SceneDirectEventData {

@@ -60,8 +60,8 @@ namespace USharp.UI
         {
             get
             {
-                // Only the direct parent is checked, not higher ancestors.
-                return transform.parent.GetComponent<UIStack>();
+                // Only the direct parent is checked, not higher ancestors; a root view has no stack.
+                return transform.parent == null ? null : transform.parent.GetComponent<UIStack>();
             }
         }
 
@@ -72,7 +72,8 @@ namespace USharp.UI
         {
             _components.Clear();
             gameObject.GetComponents<MonoBehaviour>(_components);
-            foreach(var com in _components)
+            // A copy is walked, as a listener that shows or hides another view refills the buffer.
+            foreach(var com in _components.ToArray())
             {
                 var type = com.GetType();
                 if (typeof(IUIEventListener).IsAssignableFrom(type))

@@ -21,7 +21,6 @@ namespace USharp.UI
         string      _pushViewName;
         [SerializeField]
         PushMode _pushMode;
-        [SerializeField]
         void Start()
         {
             GetComponent<Button>().onClick.AddListener(() =>

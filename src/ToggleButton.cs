@@ -33,7 +33,7 @@ public class ToggleButton : MonoBehaviour {
 
 	public UnityEvent offAction;
 
-	private bool _initilized;
+	private bool _initialized;
 
 	private bool _isOn = true;
 
@@ -43,9 +43,9 @@ public class ToggleButton : MonoBehaviour {
 		});
 		// Forces one full apply with isOn true unless isOn was already set before Start, so knob,
 		// colour and labels match the state.
-		if (!_initilized) {
+		if (!_initialized) {
 			isOn = true;
-			_initilized = true;
+			_initialized = true;
 		}
 	}
 
@@ -57,10 +57,10 @@ public class ToggleButton : MonoBehaviour {
 		set {
 			// Until the first set, even an unchanged value is applied, so the initial visuals and
 			// event still run.
-			if (_isOn == value && _initilized) {
+			if (_isOn == value && _initialized) {
 				return;
 			}
-			_initilized = true;
+			_initialized = true;
 			_isOn = value;
 			Vector2 toPos = value ? onPosition.anchoredPosition : offPosition.anchoredPosition;
 			Color toColor = value ? _onColor : _offColor;

@@ -20,7 +20,7 @@ namespace CynoVik
         [SerializeField]
         Strategy _strategy;
 
-        public Strategy stragegy { get { return _strategy; } }
+        public Strategy strategy { get { return _strategy; } }
 
         /// <summary>
         /// The popup hook is added only when the assembly is a page. OnDestroy mirrors the same
@@ -28,33 +28,33 @@ namespace CynoVik
         /// </summary>
         void Awake()
         {
-            var ass = GetComponent<UIAssembly>();
-            if (ass is UIPage)
+            var assembly = GetComponent<UIAssembly>();
+            if (assembly is UIPage)
             {
-                ass.EnsureUIEvent(UIAssembly.UIEventType.OnPopup)
+                assembly.EnsureUIEvent(UIAssembly.UIEventType.OnPopup)
                      .AddListener(OnPopup);
             }
-            ass
+            assembly
             .EnsureUIEvent(UIAssembly.UIEventType.OnHideEnd)
             .AddListener(OnHideEnd);
         }
 
         void OnDestroy()
         {
-            var ass = GetComponent<UIAssembly>();
-            if(ass is UIPage)
+            var assembly = GetComponent<UIAssembly>();
+            if(assembly is UIPage)
             {
-                ass.EnsureUIEvent(UIAssembly.UIEventType.OnPopup)
+                assembly.EnsureUIEvent(UIAssembly.UIEventType.OnPopup)
                      .RemoveListener(OnPopup);
             }
-            ass
+            assembly
             .EnsureUIEvent(UIAssembly.UIEventType.OnHideEnd)
             .RemoveListener(OnHideEnd);
         }
 
         void OnPopup()
         {
-            if(stragegy == Strategy.WhenPop)
+            if(strategy == Strategy.WhenPop)
             {
                 Destroy(gameObject);
             }
@@ -62,7 +62,7 @@ namespace CynoVik
 
         void OnHideEnd()
         {
-            if (stragegy == Strategy.WhenHide)
+            if (strategy == Strategy.WhenHide)
             {
                 Destroy(gameObject);
             }

@@ -59,7 +59,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get; }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _activeSelf; } }
 
 		public bool activeInHierarchy {

@@ -18,15 +18,15 @@ namespace USharp.SceneManagement
         static SceneExtension()
         {
 
-            SceneManager.sceneLoaded += (arg0, arg1) =>
+            SceneManager.sceneLoaded += (loadedScene, mode) =>
             {
                
             }; 
             // Drops a scene from the hidden set when it unloads, so a later load of the same name
             // counts as enabled.
-            SceneManager.sceneUnloaded += (arg0) =>
+            SceneManager.sceneUnloaded += (unloadedScene) =>
             {
-                if (_disabledScenes.Remove(arg0.name))
+                if (_disabledScenes.Remove(unloadedScene.name))
                 {
                     return;
                 }
@@ -75,16 +75,16 @@ namespace USharp.SceneManagement
             if (!scene.isLoaded) return;
             if (!IsEnabled(scene)) return;
             var gos = scene.GetRootGameObjects();
-            var scenedata = new GameObject(DISABLE_GROUP_NAME);
+            var disableGroup = new GameObject(DISABLE_GROUP_NAME);
             foreach (var go in gos)
             {
-                go.transform.parent = scenedata.transform;
+                go.transform.parent = disableGroup.transform;
             }
             // Deactivating the single parent hides every former root at once while each root keeps
             // its own active flag.
-            scenedata.gameObject.SetActive(false);
+            disableGroup.SetActive(false);
             // A new object lands in the active scene, so it is moved into the scene it hides.
-            SceneManager.MoveGameObjectToScene(scenedata, scene);
+            SceneManager.MoveGameObjectToScene(disableGroup, scene);
             _disabledScenes.Add(scene.name);
             Debug.LogFormat("[SceneExtension] Disable Scene {0}",scene.name);
             if (onSceneDisable != null)

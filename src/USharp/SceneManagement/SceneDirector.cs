@@ -194,7 +194,7 @@ namespace USharp.SceneManagement
             yield return asyncOperation;
             
             // The new scene becomes active, so a later push records it as the current scene.
-            var success = SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
             _directing = false;
             {
                 var data = new SceneDirectEventData
@@ -280,7 +280,7 @@ namespace USharp.SceneManagement
                     if (element.scenes[sceneName] == SceneState.Active)
                     {
                         scene = SceneManager.GetSceneByName(sceneName);
-                        var success = SceneManager.SetActiveScene(scene);
+                        SceneManager.SetActiveScene(scene);
                     }
                     Debug.LogFormat("[SceneDirector] Scene Loaded:{0},state = {1}", sceneName, element.scenes[sceneName]);
                 }

@@ -72,7 +72,7 @@ public class UTab : MonoBehaviour {
 	private void Collect() {
 		// Read before clearing so the selected button keeps its selection at its new position
 		// after a rebuild; when it is gone, nothing stays selected.
-		Button sb = selectedButton;
+		Button selected = selectedButton;
 		_selectedIndex = -1;
 		_buttons.Clear();
 		for (int i = 0; i < transform.childCount; ++i) {
@@ -80,7 +80,7 @@ public class UTab : MonoBehaviour {
 			Button childButton = child.GetComponent<Button>();
 			if (childButton != null && child.gameObject.activeSelf) {
 				_buttons.Add(childButton);
-				if (childButton == sb) {
+				if (childButton == selected) {
 					_selectedIndex = _buttons.Count - 1;
 				}
 			}
